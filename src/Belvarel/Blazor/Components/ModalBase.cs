@@ -101,8 +101,11 @@ namespace Belvarel.Blazor.Components
             SubmitText = submitButtonText ?? "Save Changes";
 
             // The content component never renders itself, so its render requests are forwarded to
-            // this host.
-            component.OnRenderNeeded += StateHasChanged;
+            // this host. Content shown by its type has no instance here.
+            if (component != null)
+            {
+                component.OnRenderNeeded += StateHasChanged;
+            }
             StateHasChanged();
         }
 
