@@ -98,6 +98,17 @@ namespace Belvarel.Blazor.Components.Tests
         }
 
         [Fact]
+        public async Task DisposedHostLeavesTheService()
+        {
+            // A handler left on the scope's service would keep the gone host alive and answering.
+            await DisposeComponentsAsync();
+            foreach (var name in new[] { "OnShow", "OnClose", "OnShowConfirmation", "OnShowContentConfirmation" })
+            {
+                Assert.Null(Modals.GetPrivateField(typeof(ModalService), name).GetValue(Modals));
+            }
+        }
+
+        [Fact]
         public async Task OnlyTheHostWithTheSameTagShows()
         {
             object tagA = new(), tagB = new();

@@ -48,12 +48,24 @@ namespace Belvarel.Blazor.Components.Tests
             Assert.Equal("Showing 11 to 20 of 30 entries", Info(cut));
             cut.FindAll("a.page-link").First(a => a.TextContent == "Next").Click();
             Assert.Equal("Showing 21 to 30 of 30 entries", Info(cut));
-            cut.FindAll("a.page-link").First(a => a.TextContent == "1").Click();
+
+            // Next and Previous stop at the last and first page; a larger size past the end goes
+            // back to page one.
+            cut.FindAll("a.page-link").First(a => a.TextContent == "Next").Click();
+            Assert.Equal("Showing 21 to 30 of 30 entries", Info(cut));
+            cut.Find("select").Change("25");
+            Assert.Equal("Showing 1 to 25 of 30 entries", Info(cut));
+            cut.FindAll("a.page-link").First(a => a.TextContent == "Previous").Click();
+            Assert.Equal("Showing 1 to 25 of 30 entries", Info(cut));
+            cut.Find("select").Change("10");
 
             // Ascending on the first click, descending on the second, with the matching icon.
             cut.FindAll("th")[1].Click();
             Assert.Equal("Game 30", cut.Find("tbody tr").TextContent);
             Assert.NotNull(cut.FindAll("th")[1].QuerySelector("i.fa-sort-up"));
+            // The parent's next render passes the unsorted Data again; the sort holds.
+            cut.Render(p => p.TryAdd("Data", Games));
+            Assert.Equal("Game 30", cut.Find("tbody tr").TextContent);
             cut.FindAll("th")[1].Click();
             Assert.Equal("Game 01", cut.Find("tbody tr").TextContent);
             Assert.NotNull(cut.FindAll("th")[1].QuerySelector("i.fa-sort-down"));
@@ -90,6 +102,8 @@ namespace Belvarel.Blazor.Components.Tests
             Assert.Equal("Showing 1 to 10 of 30 entries", Info(cut));
             Assert.Equal("Game 30", cut.Find("tbody tr").TextContent);
             Assert.NotNull(cut.FindAll("th")[0].QuerySelector("i.fa-sort-down"));
+            cut.Render(p => p.TryAdd("Data", Games));
+            Assert.Equal("Game 30", cut.Find("tbody tr").TextContent);
 
             cut.FindAll("th")[0].Click();
             Assert.Equal("Game 01", cut.Find("tbody tr").TextContent);
@@ -99,6 +113,16 @@ namespace Belvarel.Blazor.Components.Tests
             cut.FindAll("a.page-link").First(a => a.TextContent == "2").Click();
             cut.FindAll("th")[2].Click();
             Assert.Equal("Showing 1 to 10 of 30 entries", Info(cut));
+
+            // Previous and Next stop at the first and last page; a larger size past the end goes
+            // back to page one.
+            cut.FindAll("a.page-link").First(a => a.TextContent == "Previous").Click();
+            Assert.Equal("Showing 1 to 10 of 30 entries", Info(cut));
+            cut.FindAll("a.page-link").First(a => a.TextContent == "3").Click();
+            cut.FindAll("a.page-link").First(a => a.TextContent == "Next").Click();
+            Assert.Equal("Showing 21 to 30 of 30 entries", Info(cut));
+            cut.Find("select").Change("25");
+            Assert.Equal("Showing 1 to 25 of 30 entries", Info(cut));
         }
 
         [Fact]
@@ -114,8 +138,14 @@ namespace Belvarel.Blazor.Components.Tests
             cut.FindAll("th")[1].Click();
             Assert.Equal("Game 01", cut.Find("tbody tr").TextContent);
             Assert.NotNull(cut.FindAll("th")[1].QuerySelector("i.fa-sort-down"));
+            cut.FindAll("th")[1].Click();
+            cut.Render(p => p.TryAdd("Data", Games));
+            Assert.Equal("Game 30", cut.Find("tbody tr").TextContent);
 
+            cut.FindAll("a.page-link").First(a => a.TextContent.Trim() == "Previous").Click();
+            Assert.Equal("Showing 1 to 10 of 30 entries", Info(cut));
             cut.FindAll("a.page-link").First(a => a.TextContent == "3").Click();
+            cut.FindAll("a.page-link").First(a => a.TextContent.Trim() == "Next").Click();
             Assert.Equal("Showing 21 to 30 of 30 entries", Info(cut));
             cut.Find("select").Change("200");
             Assert.Equal("Showing 1 to 30 of 30 entries", Info(cut));
@@ -155,6 +185,12 @@ namespace Belvarel.Blazor.Components.Tests
             Assert.Equal((1, true), table.Column);
             Assert.Equal("Game 01", table.Data.First().Name);
             Assert.Equal(3, table.CurrentPage);
+
+            // A parent render passes the unsorted Data again; the sort holds.
+            var cut = Render<SortableTable>();
+            cut.Instance.SortBy(1);
+            cut.Render(p => p.Add(x => x.Data, Games));
+            Assert.Equal("Game 30", cut.Instance.Data.First().Name);
         }
     }
 }

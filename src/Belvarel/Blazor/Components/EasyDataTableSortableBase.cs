@@ -53,6 +53,19 @@ namespace Belvarel.Blazor.Components
         }
 
         /// <summary>
+        /// A parent render passes Data in again unsorted, so the current sort is applied to it anew.
+        /// </summary>
+        protected override void OnParametersSet()
+        {
+            if (SortColumn is not null && Data != null)
+            {
+                Data = SortColumn.Value.isDescending
+                    ? Data.OrderByDescending(OrderByKeySelectors.ElementAt(SortColumn.Value.by))
+                    : Data.OrderBy(OrderByKeySelectors.ElementAt(SortColumn.Value.by));
+            }
+        }
+
+        /// <summary>
         /// Page is not reset by Sort here, so the user stays on the same page number after
         /// reordering.
         /// </summary>

@@ -101,9 +101,11 @@ namespace Belvarel.Blazor.Components
             SubmitText = submitButtonText ?? "Save Changes";
 
             // The content component never renders itself, so its render requests are forwarded to
-            // this host. Content shown by its type has no instance here.
+            // this host, once however often it is shown. Content shown by its type has no
+            // instance here.
             if (component != null)
             {
+                component.OnRenderNeeded -= StateHasChanged;
                 component.OnRenderNeeded += StateHasChanged;
             }
             StateHasChanged();
@@ -147,6 +149,8 @@ namespace Belvarel.Blazor.Components
         {
             ModalService.OnShow -= ShowModal;
             ModalService.OnClose -= CloseModal;
+            ModalService.OnShowConfirmation -= OnShowConfirmation!;
+            ModalService.OnShowContentConfirmation -= OnShowContentConfirmation!;
         }
     }
 }

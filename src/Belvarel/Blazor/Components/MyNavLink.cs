@@ -169,13 +169,15 @@ namespace Belvarel.Blazor.Components
                 {
                     return true;
                 }
+            }
 
-                // Same trailing-slash test, but against the href with IgnoredPrefix removed.
-                if (_hrefAbsolute[_hrefAbsolute.Length - 1] == '/'
-               && _hrefAbsolute.Replace(IgnoredPrefix ?? "!!! INVALID URI !!!", "").StartsWith(currentUriAbsolute, StringComparison.OrdinalIgnoreCase))
-                {
-                    return true;
-                }
+            // Same trailing-slash test, but against the href with IgnoredPrefix removed, whose own
+            // length is the one to compare.
+            if (currentUriAbsolute.Length == _hrefAbsolute.Replace(IgnoredPrefix ?? "!!! INVALID URI !!!", "").Length - 1
+                && _hrefAbsolute[_hrefAbsolute.Length - 1] == '/'
+                && _hrefAbsolute.Replace(IgnoredPrefix ?? "!!! INVALID URI !!!", "").StartsWith(currentUriAbsolute, StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
             }
 
             return false;

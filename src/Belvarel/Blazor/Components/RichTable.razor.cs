@@ -42,8 +42,16 @@ namespace Belvarel.Blazor.Components
             // values, so the current size shows as selected.
             builder.AddAttribute(16, "value", BindConverter.FormatValue(RowsPerPage));
             // The binder parses the chosen option text back into an int before assigning
-            // RowsPerPage. Changing the size leaves Page as it is.
-            builder.AddAttribute(17, "onchange", EventCallback.Factory.CreateBinder(this, (int value) => RowsPerPage = value, RowsPerPage));
+            // RowsPerPage. Changing the size leaves Page as it is, unless Page is then past the
+            // last page: it goes back to page one, as in RichTableGames.
+            builder.AddAttribute(17, "onchange", EventCallback.Factory.CreateBinder(this, (int value) =>
+            {
+                RowsPerPage = value;
+                if (Data != null && (int)Math.Ceiling(Data.Count() / (float)RowsPerPage) < Page)
+                {
+                    Page = 1;
+                }
+            }, RowsPerPage));
             // This marks the preceding onchange as the one that updates "value", which gives the
             // select two-way binding semantics.
             builder.SetUpdatesAttributeName("value");
@@ -129,7 +137,7 @@ namespace Belvarel.Blazor.Components
             builder.OpenElement(62, "tbody");
             builder.AddMarkupContent(63, "\n");
             // A null Data renders an empty body, and the summary below then reads "No data to
-            // show".
+            // show", as it does for an empty Data.
             if (Data != null)
             {
                 // This selects the rows for the current page. For example, with Page 3 and
@@ -143,7 +151,7 @@ namespace Belvarel.Blazor.Components
                         builder.AddContent(64, "                        ");
                         builder.OpenElement(65, "tr");
                         builder.OpenElement(66, "td");
-                        builder.AddAttribute(67, "colspan", HeaderLabels.Count());
+                        builder.AddAttribute(67, "colspan", HeaderLabels?.Count() ?? 1);
                         builder.AddContent(68, "RowTemplate");
                         builder.AddContent(69, " not set!");
                         builder.CloseElement();
@@ -174,7 +182,7 @@ namespace Belvarel.Blazor.Components
             builder.AddMarkupContent(83, "\n                ");
             // Worked example: 25 entries, RowsPerPage 10 and Page 3 give "Showing 21 to 25 of 25
             // entries". Math.Min stops the upper bound at the entry count on the last page.
-            builder.AddContent(84, Data == null
+            builder.AddContent(84, Data == null || !Data.Any()
                 ? "No data to show"
                 : $"Showing {(Page - 1) * RowsPerPage + 1} to {Math.Min(Page * RowsPerPage, Data.Count())} of {Data.Count()} entries");
             builder.AddMarkupContent(85, "\n            ");
@@ -201,10 +209,11 @@ namespace Belvarel.Blazor.Components
                 builder.AddContent(96, "                        ");
                 builder.OpenElement(97, "li");
                 // The "disabled" class applies on the first page and "Next" uses it on the last
-                // page. Both only set styling; the click handlers are added regardless.
+                // page. Both only set styling; the click handlers are added regardless, and stop at
+                // the first and the last page.
                 builder.AddAttribute(98, "class", "paginate_button page-item previous " + (Page == 1 ? "disabled" : ""));
                 builder.OpenElement(99, "a");
-                builder.AddAttribute(100, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Page--));
+                builder.AddAttribute(100, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Page = Math.Max(Page - 1, 1)));
                 builder.AddAttribute(101, "data-dt-idx", "0");
                 builder.AddAttribute(102, "tabindex", "0");
                 builder.AddAttribute(103, "class", "page-link");
@@ -270,7 +279,7 @@ namespace Belvarel.Blazor.Components
                 builder.OpenElement(136, "li");
                 builder.AddAttribute(137, "class", "paginate_button page-item next " + (Page == pageCount ? "disabled" : ""));
                 builder.OpenElement(138, "a");
-                builder.AddAttribute(139, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Page++));
+                builder.AddAttribute(139, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Page = Math.Min(Page + 1, pageCount)));
                 builder.AddAttribute(140, "data-dt-idx", "7");
                 builder.AddAttribute(141, "tabindex", "0");
                 builder.AddAttribute(142, "class", "page-link");

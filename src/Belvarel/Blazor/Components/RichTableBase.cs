@@ -33,13 +33,26 @@ namespace Belvarel.Blazor.Components
                 if (SortColumn.Value.isDescending)
                 {
                     // Reassigning a parameter from inside is overwritten whenever the parent
-                    // renders again.
+                    // renders again; OnParametersSet then sorts the new Data the same way.
                     Data = Data.OrderByDescending(OrderByKeySelectors.ElementAt(column));
                 }
                 else
                 {
                     Data = Data.OrderBy(OrderByKeySelectors.ElementAt(column));
                 }
+            }
+        }
+
+        /// <summary>
+        /// A parent render passes Data in again unsorted, so the current sort is applied to it anew.
+        /// </summary>
+        protected override void OnParametersSet()
+        {
+            if (SortColumn is not null && Data != null)
+            {
+                Data = SortColumn.Value.isDescending
+                    ? Data.OrderByDescending(OrderByKeySelectors.ElementAt(SortColumn.Value.by))
+                    : Data.OrderBy(OrderByKeySelectors.ElementAt(SortColumn.Value.by));
             }
         }
 

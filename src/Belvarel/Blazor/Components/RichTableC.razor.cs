@@ -46,8 +46,15 @@ namespace Belvarel.Blazor.Components
 			// BindConverter formats RowsPerPage so that it matches one of the option values.
 			builder.AddAttribute(19, "value", BindConverter.FormatValue(RowsPerPage));
 			// The binder parses the selected option back into an int. Page is left unchanged when
-			// the size changes.
-			builder.AddAttribute(20, "onchange", EventCallback.Factory.CreateBinder(this, (int value) => RowsPerPage = value, RowsPerPage));
+			// the size changes, unless it is then past the last page: it goes back to page one.
+			builder.AddAttribute(20, "onchange", EventCallback.Factory.CreateBinder(this, (int value) =>
+			{
+				RowsPerPage = value;
+				if (Data != null && (int)Math.Ceiling(Data.Count() / (float)RowsPerPage) < Page)
+				{
+					Page = 1;
+				}
+			}, RowsPerPage));
 			// This pairs the onchange above with "value" so the select behaves as a two-way
 			// binding.
 			builder.SetUpdatesAttributeName("value");
@@ -133,7 +140,7 @@ namespace Belvarel.Blazor.Components
 						builder.AddContent(61, "                                ");
 						builder.OpenElement(62, "tr");
 						builder.OpenElement(63, "td");
-						builder.AddAttribute(64, "colspan", HeaderLabels.Count());
+						builder.AddAttribute(64, "colspan", HeaderLabels?.Count() ?? 1);
 						builder.AddContent(65, "RowTemplate");
 						builder.AddContent(66, " not set!");
 						builder.CloseElement();
@@ -164,7 +171,7 @@ namespace Belvarel.Blazor.Components
 			builder.AddMarkupContent(80, "\n                        ");
 			// With 30 entries, RowsPerPage 25 and Page 2, this reads "Showing 26 to 30 of 30
 			// entries".
-			builder.AddContent(81, Data == null
+			builder.AddContent(81, Data == null || !Data.Any()
 				? "No data to show"
 				: $"Showing {(Page - 1) * RowsPerPage + 1} to {Math.Min(Page * RowsPerPage, Data.Count())} of {Data.Count()} entries");
 			builder.AddMarkupContent(82, "\n                    ");
@@ -191,7 +198,7 @@ namespace Belvarel.Blazor.Components
 				builder.OpenElement(94, "li");
 				builder.AddAttribute(95, "class", "paginate_button page-item previous " + (Page == 1 ? "disabled" : ""));
 				builder.OpenElement(96, "a");
-				builder.AddAttribute(97, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Page--));
+				builder.AddAttribute(97, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Page = Math.Max(Page - 1, 1)));
 				builder.AddAttribute(98, "data-dt-idx", "0");
 				builder.AddAttribute(99, "tabindex", "0");
 				builder.AddAttribute(100, "class", "page-link");
@@ -256,7 +263,7 @@ namespace Belvarel.Blazor.Components
 				builder.OpenElement(133, "li");
 				builder.AddAttribute(134, "class", "paginate_button page-item next " + (Page == pageCount ? "disabled" : ""));
 				builder.OpenElement(135, "a");
-				builder.AddAttribute(136, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Page++));
+				builder.AddAttribute(136, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Page = Math.Min(Page + 1, pageCount)));
 				builder.AddAttribute(137, "data-dt-idx", "7");
 				builder.AddAttribute(138, "tabindex", "0");
 				builder.AddAttribute(139, "class", "page-link");
