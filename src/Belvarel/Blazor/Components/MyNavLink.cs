@@ -173,9 +173,10 @@ namespace Belvarel.Blazor.Components
 
             // Same trailing-slash test, but against the href with IgnoredPrefix removed, whose own
             // length is the one to compare.
-            if (currentUriAbsolute.Length == _hrefAbsolute.Replace(IgnoredPrefix ?? "!!! INVALID URI !!!", "").Length - 1
+            var hrefWithoutPrefix = _hrefAbsolute.Replace(IgnoredPrefix ?? "!!! INVALID URI !!!", "");
+            if (currentUriAbsolute.Length == hrefWithoutPrefix.Length - 1
                 && _hrefAbsolute[_hrefAbsolute.Length - 1] == '/'
-                && _hrefAbsolute.Replace(IgnoredPrefix ?? "!!! INVALID URI !!!", "").StartsWith(currentUriAbsolute, StringComparison.OrdinalIgnoreCase))
+                && hrefWithoutPrefix.StartsWith(currentUriAbsolute, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
