@@ -41,13 +41,13 @@ namespace Belvarel.Blazor.Components
         public NavLinkMatch Match { get; set; }
 
         [Inject]
-        private NavigationManager NavigationManger { get; set; } = null!;
+        private NavigationManager NavigationManager { get; set; } = null!;
 
         protected override void OnInitialized() 
         {
             // Unsubscribed in Dispose; otherwise the navigation manager would keep this instance
             // alive.
-            NavigationManger.LocationChanged += OnLocationChanged;
+            NavigationManager.LocationChanged += OnLocationChanged;
         }
 
         protected override void OnParametersSet()
@@ -63,9 +63,9 @@ namespace Belvarel.Blazor.Components
             }
 
             // With no href attribute the link is never active.
-            _hrefAbsolute = hrefAttributeValue == null ? null : NavigationManger!.ToAbsoluteUri(hrefAttributeValue).AbsoluteUri;
+            _hrefAbsolute = hrefAttributeValue == null ? null : NavigationManager.ToAbsoluteUri(hrefAttributeValue).AbsoluteUri;
             // Active state is checked before the class is read, and UpdateCssClass then uses both.
-            _isActive = ShouldMatch(NavigationManger.Uri);
+            _isActive = ShouldMatch(NavigationManager.Uri);
 
             _class = null!;
             if (AdditionalAttributes != null && AdditionalAttributes.TryGetValue("class", out var classValue))
@@ -78,7 +78,7 @@ namespace Belvarel.Blazor.Components
 
         public void Dispose()
         {
-            NavigationManger.LocationChanged -= OnLocationChanged;
+            NavigationManager.LocationChanged -= OnLocationChanged;
         }
 
         private void UpdateCssClass()
@@ -147,7 +147,7 @@ namespace Belvarel.Blazor.Components
             }
 
             // Only a URI exactly one character shorter can be the href without its trailing slash.
-            if ((currentUriAbsolute.Length == _hrefAbsolute.Length - 1))
+            if (currentUriAbsolute.Length == _hrefAbsolute.Length - 1)
             {
                 // Special case: highlight links to http://host/path/ even if you're
                 // at http://host/path (with no trailing slash)
@@ -162,7 +162,7 @@ namespace Belvarel.Blazor.Components
                 // (e.g., the router treats it as external, and anchor-link scrolling 
                 // doesn't intercept navigation).
                 //
-                // We treat it as just a special case here to avoid changing whatos 
+                // We treat it as just a special case here to avoid changing what is
                 // considered "active" for existing apps.
                 if (_hrefAbsolute[_hrefAbsolute.Length - 1] == '/' &&
                     _hrefAbsolute.StartsWith(currentUriAbsolute, StringComparison.OrdinalIgnoreCase))
@@ -191,7 +191,7 @@ namespace Belvarel.Blazor.Components
                 // Attributes passed by the caller, href included, go out unchanged; class is then
                 // overwritten with the computed value.
                 builder.AddMultipleAttributes(1, AdditionalAttributes);
-                builder.AddAttribute(2, "class", (CssClass));
+                builder.AddAttribute(2, "class", CssClass);
                 builder.AddContent(3, ChildContent);
             }
             builder.CloseElement();
