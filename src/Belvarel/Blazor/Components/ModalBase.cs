@@ -42,8 +42,8 @@ namespace Belvarel.Blazor.Components
             // scope.
             ModalService.OnShow += ShowModal;
             ModalService.OnClose += CloseModal;
-            ModalService.OnShowConfirmation += OnShowConfirmation!;
-            ModalService.OnShowContentConfirmation += OnShowContentConfirmation!;
+            ModalService.OnShowConfirmation += OnShowConfirmation;
+            ModalService.OnShowContentConfirmation += OnShowContentConfirmation;
         }
 
         private void OnShowConfirmation(object tag, string title, string message, TaskCompletionSource<bool> tcs, bool singleButton)
@@ -149,8 +149,8 @@ namespace Belvarel.Blazor.Components
         {
             ModalService.OnShow -= ShowModal;
             ModalService.OnClose -= CloseModal;
-            ModalService.OnShowConfirmation -= OnShowConfirmation!;
-            ModalService.OnShowContentConfirmation -= OnShowContentConfirmation!;
+            ModalService.OnShowConfirmation -= OnShowConfirmation;
+            ModalService.OnShowContentConfirmation -= OnShowContentConfirmation;
         }
     }
 }

@@ -26,10 +26,10 @@ namespace Belvarel.Blazor.Components
                 throw new ArgumentException(contentType.FullName + " must inherit from ModalComponentBase.");
             }
 
-            RenderFragment content = (x) =>
+            RenderFragment content = builder =>
             {
-                x.OpenComponent(1, contentType);
-                x.CloseComponent();
+                builder.OpenComponent(1, contentType);
+                builder.CloseComponent();
             };
 
             // No component instance exists for this content, so the host gets null and
@@ -83,14 +83,12 @@ namespace Belvarel.Blazor.Components
             // one at a time until it finds the field or runs out of bases, then returns null.
             while ((field = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) == null)
             {
-                Type baseType;
-
-                if ((baseType = t.BaseType) == null)
+                if (t.BaseType == null)
                 {
                     break;
                 }
 
-                t = baseType;
+                t = t.BaseType;
             }
             return field;
         }
