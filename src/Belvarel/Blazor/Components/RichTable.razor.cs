@@ -204,7 +204,7 @@ namespace Belvarel.Blazor.Components
             {
                 // This rounds up so that a partial last page counts. For example, 25 / 10 = 2.5,
                 // which gives 3 pages.
-                int pageCount = (int)Math.Ceiling((float)Data.Count() / (float)RowsPerPage);
+                int pageCount = (int)Math.Ceiling((float)Data.Count() / RowsPerPage);
 
                 builder.AddContent(96, "                        ");
                 builder.OpenElement(97, "li");

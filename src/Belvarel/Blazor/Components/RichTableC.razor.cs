@@ -192,7 +192,7 @@ namespace Belvarel.Blazor.Components
 			if (Data != null && Data.Count() > 0)
 			{
 				// The count is rounded up. For example, 30 / 25 = 1.2, which gives 2 pages.
-				int pageCount = (int)Math.Ceiling((float)Data.Count() / (float)RowsPerPage);
+				int pageCount = (int)Math.Ceiling((float)Data.Count() / RowsPerPage);
 
 				builder.AddContent(93, "                                ");
 				builder.OpenElement(94, "li");
